@@ -14,31 +14,32 @@ namespace ZENLEREX.Win.Common
 		private MessageWindow(string text, string caption, MessageBoxButtons buttons)
 		{
 			this.Text = caption;
-			this.ClientSize = new Size(360, 150);
 			this.FormBorderStyle = FormBorderStyle.FixedDialog;
 			this.StartPosition = FormStartPosition.CenterScreen;
 			this.labelMessage = new Label();
 			this.labelMessage.Name = "labelMessage";
+			this.labelMessage.AutoSize = true;
+			this.labelMessage.MaximumSize = new Size(336, 0);
+			this.labelMessage.Location = new Point(12, 16);
 			this.labelMessage.Text = text;
-			this.labelMessage.SetBounds(12, 12, 336, 90);
 			this.Controls.Add(this.labelMessage);
-			int left = 270;
+			int top = Math.Max(this.labelMessage.Bottom, 60) + 14;
+			this.ClientSize = new Size(360, top + 38);
 			if (buttons == MessageBoxButtons.YesNo)
 			{
-				AddButton("否(&N)", DialogResult.No, left);
-				left -= 84;
-				this.AcceptButton = AddButton("是(&Y)", DialogResult.Yes, left);
+				AddButton("否(&N)", DialogResult.No, 270, top);
+				this.AcceptButton = AddButton("是(&Y)", DialogResult.Yes, 186, top);
 			}
 			else
-				this.AcceptButton = AddButton("确定", DialogResult.OK, left);
+				this.AcceptButton = AddButton("确定", DialogResult.OK, 270, top);
 		}
 
-		private Button AddButton(string text, DialogResult result, int left)
+		private Button AddButton(string text, DialogResult result, int left, int top)
 		{
 			Button button = new Button();
 			button.Text = text;
 			button.DialogResult = result;
-			button.SetBounds(left, 112, 78, 26);
+			button.SetBounds(left, top, 78, 26);
 			this.Controls.Add(button);
 			return button;
 		}

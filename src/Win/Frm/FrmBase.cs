@@ -129,14 +129,27 @@ namespace ZENLEREX.Win.Frm
 			bar.Appearance = ToolBarAppearance.Flat;
 			bar.ImageList = Images;
 			bar.ShowToolTips = true;
+			bar.ButtonClick += new ToolBarButtonClickEventHandler(this.toolBar_ButtonClick);
 			this.Controls.Add(bar);
 			return bar;
 		}
 
+		//Mono 的 SendKeys 把帮助按钮发出的 {F1} 发成 P 键: 帮助按钮按下后到达的 P 键当作 F1
+		private bool helpButtonClicked;
+
+		private void toolBar_ButtonClick(object sender, ToolBarButtonClickEventArgs e)
+		{
+			helpButtonClicked = "SysHelpButton".Equals(e.Button.Tag);
+		}
+
 		protected override void OnKeyDown(KeyEventArgs e)
 		{
-			if (e.KeyCode == Keys.F1)
+			if (e.KeyCode == Keys.F1 || (helpButtonClicked && e.KeyCode == Keys.P))
+			{
+				e.SuppressKeyPress = e.KeyCode == Keys.P;
+				helpButtonClicked = false;
 				this.OnHelpRequested(new HelpEventArgs(Control.MousePosition));
+			}
 			base.OnKeyDown(e);
 		}
 

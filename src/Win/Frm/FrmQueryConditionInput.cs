@@ -22,17 +22,11 @@ namespace ZENLEREX.Win.Frm
 			this.StartPosition = FormStartPosition.CenterParent;
 			this.OkButton = new Button();
 			this.OkButton.Text = "确定";
-			this.OkButton.SetBounds(this.ClientSize.Width - 170, this.ClientSize.Height - 36, 75, 26);
-			this.OkButton.Anchor = AnchorStyles.Bottom | AnchorStyles.Right;
 			this.DefaultButton = new Button();
 			this.DefaultButton.Text = "默认";
-			this.DefaultButton.SetBounds(this.ClientSize.Width - 88, this.ClientSize.Height - 36, 75, 26);
-			this.DefaultButton.Anchor = AnchorStyles.Bottom | AnchorStyles.Right;
-			this.Controls.Add(this.OkButton);
-			this.Controls.Add(this.DefaultButton);
 		}
 
-		/// <summary>录入样式代码: 生成查询条件录入控件</summary>
+		/// <summary>录入样式代码: 生成查询条件录入控件, 按钮放在窗口右下角</summary>
 		public string InputControlsStylesCode
 		{
 			get { return inputControlsStylesCode; }
@@ -40,6 +34,8 @@ namespace ZENLEREX.Win.Frm
 			{
 				inputControlsStylesCode = value;
 				CreateInputControls(GetStyles(value), this, 12);
+				this.OkButton.SetBounds(this.ClientSize.Width - 170, this.ClientSize.Height - 36, 75, 26);
+				this.DefaultButton.SetBounds(this.ClientSize.Width - 88, this.ClientSize.Height - 36, 75, 26);
 			}
 		}
 
