@@ -21,12 +21,22 @@ namespace C1.Win.C1FlexGrid
 		public new RowCollection Rows { get { return rows; } }
 		public ColumnCollection Cols { get { return cols; } }
 
-		/// <summary>当前行, 没有当前单元格时为标题行</summary>
-		public int Row { get { return this.CurrentCellAddress.Y + rows.Fixed; } }
+		/// <summary>当前行, 没有当前单元格时为标题行 (删除行后 Mono 的当前位置可能超出, 取最后一行)</summary>
+		public int Row { get { return Math.Min(this.CurrentCellAddress.Y, base.Rows.Count - 1) + rows.Fixed; } }
 		public int Col { get { return this.CurrentCellAddress.X; } }
 
 		public bool AllowEditing { get { return !this.ReadOnly; } set { this.ReadOnly = !value; } }
-		public bool AllowAddNew { get { return this.AllowUserToAddRows; } set { this.AllowUserToAddRows = value; } }
+		public bool AllowAddNew
+		{
+			get { return this.AllowUserToAddRows; }
+			set
+			{
+				//当前单元格在被去掉的新增行上时, Mono 的 DataGridView 之后不再显示新增行
+				if (!value)
+					this.CurrentCell = null;
+				this.AllowUserToAddRows = value;
+			}
+		}
 
 		public object this[int row, string col]
 		{

@@ -27,8 +27,8 @@ namespace ZENLEREX.Win.Common
 			this.ClientSize = new Size(360, top + 38);
 			if (buttons == MessageBoxButtons.YesNo)
 			{
-				AddButton("否(&N)", DialogResult.No, 270, top);
 				this.AcceptButton = AddButton("是(&Y)", DialogResult.Yes, 186, top);
+				AddButton("否(&N)", DialogResult.No, 270, top);
 			}
 			else
 				this.AcceptButton = AddButton("确定", DialogResult.OK, 270, top);
