@@ -27,7 +27,10 @@ public class BillTests
 			Ui.Key(bill, Keys.F6);
 			Assert.Equal(2, bill.OperationState);
 			Assert.True(Enabled(bill, "CheckButton"));
+			//审核作用于刚保存的单据
+			Ui.Click(bill, "CheckButton");
 		});
+		Assert.Equal("admin", Ui.Stored("Prj_YearPlanMain").Rows[1]["Checker"]);
 		Assert.Equal("P1,P2", Ui.Stored("Prj_YearPlanDetail").Select("PlanMainID = '2'")[0]["ProjectCode"] + "," + Ui.Stored("Prj_YearPlanDetail").Select("PlanMainID = '2'")[1]["ProjectCode"]);
 		Ui.Run("admin", list =>
 		{
