@@ -96,7 +96,11 @@ namespace C1.Win.C1FlexGrid
 
 		internal ColumnCollection(C1FlexGrid grid) { this.grid = grid; }
 
-		public Column this[int index] { get { return new Column(grid.Columns[index]); } }
+		/// <summary>没有该列时 (表格还没有列, 或没有当前单元格) 为一个没有名称的列</summary>
+		public Column this[int index]
+		{
+			get { return new Column(index >= 0 && index < grid.Columns.Count ? grid.Columns[index] : null); }
+		}
 
 		/// <summary>没有该列时为 null</summary>
 		public Column this[string name]
@@ -111,7 +115,7 @@ namespace C1.Win.C1FlexGrid
 
 		internal Column(DataGridViewColumn column) { this.column = column; }
 
-		public string Name { get { return column.Name; } }
+		public string Name { get { return column == null ? "" : column.Name; } }
 		public string Caption { get { return column.HeaderText; } set { column.HeaderText = value; } }
 	}
 }
