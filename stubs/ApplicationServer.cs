@@ -29,10 +29,11 @@ namespace ZENLEREX.Server
 						result.Tables[0].ImportRow(user);
 						break;
 					case "Sys_Security":
+						string userCode = Value(SendDataSet, "UserCode"), rightCode = Value(SendDataSet, "RightCode");
 						foreach (DataRow right in store.Tables["UserRight"].Rows)
-							if (right["UserCode"].ToString() == Value(SendDataSet, "UserCode") && right["RightCode"].ToString() == Value(SendDataSet, "RightCode"))
+							if (right["UserCode"].ToString() == userCode && right["RightCode"].ToString() == rightCode)
 								return result;
-						throw new ApplicationException("当前用户没有[" + Value(SendDataSet, "RightCode") + "]的操作权限！");
+						throw new ApplicationException("当前用户没有[" + rightCode + "]的操作权限！");
 					case "Sys_Company_Query":
 						result.Tables.Add(store.Tables["Company"].Copy());
 						break;
@@ -67,8 +68,9 @@ namespace ZENLEREX.Server
 						SavePlan(store, SendDataSet, OperationCode == "Prj_YearPlanBill_Insert");
 						break;
 					case "Prj_YearPlanBill_Delete":
-						Plan(store, Value(SendDataSet, "PlanMainID")).Delete();
-						foreach (DataRow detail in Details(store, Value(SendDataSet, "PlanMainID")))
+						string deleteID = Value(SendDataSet, "PlanMainID");
+						Plan(store, deleteID).Delete();
+						foreach (DataRow detail in Details(store, deleteID))
 							detail.Delete();
 						break;
 					case "Prj_YearPlanBill_Check":
