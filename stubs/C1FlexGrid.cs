@@ -96,6 +96,14 @@ namespace C1.Win.C1FlexGrid
 
 		internal ColumnCollection(C1FlexGrid grid) { this.grid = grid; }
 
+		public int Count { get { return grid.Columns.Count; } }
+
+		/// <summary>在最后加一列</summary>
+		public Column Add()
+		{
+			return new Column(grid.Columns[grid.Columns.Add(new DataGridViewTextBoxColumn())]);
+		}
+
 		/// <summary>没有该列时 (表格还没有列, 或没有当前单元格) 为一个没有名称的列</summary>
 		public Column this[int index]
 		{
@@ -115,7 +123,7 @@ namespace C1.Win.C1FlexGrid
 
 		internal Column(DataGridViewColumn column) { this.column = column; }
 
-		public string Name { get { return column == null ? "" : column.Name; } }
+		public string Name { get { return column == null ? "" : column.Name; } set { column.Name = value; } }
 		public string Caption { get { return column.HeaderText; } set { column.HeaderText = value; } }
 	}
 }

@@ -1,6 +1,7 @@
 using System;
 using System.Data;
 using System.Windows.Forms;
+using C1.Win.C1FlexGrid;
 using ZENLEREX.Win.Common;
 using ZENLEREX.Win.UserControl;
 
@@ -100,7 +101,11 @@ namespace ZENLEREX.Win.Frm
 						grid.BringToFront();
 						foreach (DataRow column in styles)
 							if (column["Type"].ToString() == "column")
-								grid.Columns.Add(column["Name"].ToString(), column["Caption"].ToString());
+							{
+								Column gridColumn = grid.Cols.Add();
+								gridColumn.Name = column["Name"].ToString();
+								gridColumn.Caption = column["Caption"].ToString();
+							}
 					}
 				SetInputState();
 			}
@@ -142,8 +147,8 @@ namespace ZENLEREX.Win.Frm
 					GridInput grid = (GridInput)input;
 					grid.Rows.Count = grid.Rows.Fixed + ResultDataSet.Tables[1].Rows.Count;
 					for (int i = 0; i < ResultDataSet.Tables[1].Rows.Count; i++)
-						foreach (DataGridViewColumn column in grid.Columns)
-							grid[grid.Rows.Fixed + i, column.Name] = ResultDataSet.Tables[1].Rows[i][column.Name].ToString();
+						for (int c = 0; c < grid.Cols.Count; c++)
+							grid[grid.Rows.Fixed + i, grid.Cols[c].Name] = ResultDataSet.Tables[1].Rows[i][grid.Cols[c].Name].ToString();
 				}
 				else if (input is ComboBox)
 					((ComboBox)input).SelectedValue = head[name].ToString();
@@ -174,8 +179,8 @@ namespace ZENLEREX.Win.Frm
 					row[column] = InputValue(FindControl(column.ColumnName));
 				GridInput grid = (GridInput)FindControl(GridInputName);
 				DataTable detail = data.Tables.Add("Detail");
-				foreach (DataGridViewColumn column in grid.Columns)
-					detail.Columns.Add(column.Name);
+				for (int c = 0; c < grid.Cols.Count; c++)
+					detail.Columns.Add(grid.Cols[c].Name);
 				int rows = grid.Rows.Fixed + grid.AvailabilityDataRows;
 				for (int i = grid.Rows.Fixed; i < rows; i++)
 				{

@@ -1,5 +1,4 @@
 using System;
-using System.Windows.Forms;
 using C1.Win.C1FlexGrid;
 
 namespace ZENLEREX.Win.UserControl
@@ -19,13 +18,13 @@ namespace ZENLEREX.Win.UserControl
 				this.FinishEditing();
 				int rows = 0;
 				for (int i = this.Rows.Fixed; i < this.Rows.Count; i++)
-					foreach (DataGridViewColumn column in this.Columns)
-						if (this[i, column.Name] != null && this[i, column.Name].ToString().Trim() != "")
+					for (int c = 0; c < this.Cols.Count; c++)
+						if (this[i, this.Cols[c].Name] != null && this[i, this.Cols[c].Name].ToString().Trim() != "")
 							rows = i - this.Rows.Fixed + 1;
 				for (int i = this.Rows.Fixed; i < this.Rows.Fixed + rows; i++)
-					foreach (DataGridViewColumn column in this.Columns)
-						if (this[i, column.Name] == null)
-							this[i, column.Name] = "";
+					for (int c = 0; c < this.Cols.Count; c++)
+						if (this[i, this.Cols[c].Name] == null)
+							this[i, this.Cols[c].Name] = "";
 				return rows;
 			}
 		}
