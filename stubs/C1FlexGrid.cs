@@ -96,7 +96,11 @@ namespace C1.Win.C1FlexGrid
 
 		internal ColumnCollection(C1FlexGrid grid) { this.grid = grid; }
 
-		public int Count { get { return grid.Columns.Count; } }
+		public System.Collections.IEnumerator GetEnumerator()
+		{
+			foreach (DataGridViewColumn column in grid.Columns)
+				yield return new Column(column);
+		}
 
 		/// <summary>在最后加一列</summary>
 		public Column Add()

@@ -147,8 +147,8 @@ namespace ZENLEREX.Win.Frm
 					GridInput grid = (GridInput)input;
 					grid.Rows.Count = grid.Rows.Fixed + ResultDataSet.Tables[1].Rows.Count;
 					for (int i = 0; i < ResultDataSet.Tables[1].Rows.Count; i++)
-						for (int c = 0; c < grid.Cols.Count; c++)
-							grid[grid.Rows.Fixed + i, grid.Cols[c].Name] = ResultDataSet.Tables[1].Rows[i][grid.Cols[c].Name].ToString();
+						foreach (Column column in grid.Cols)
+							grid[grid.Rows.Fixed + i, column.Name] = ResultDataSet.Tables[1].Rows[i][column.Name].ToString();
 				}
 				else if (input is ComboBox)
 					((ComboBox)input).SelectedValue = head[name].ToString();
@@ -179,8 +179,8 @@ namespace ZENLEREX.Win.Frm
 					row[column] = InputValue(FindControl(column.ColumnName));
 				GridInput grid = (GridInput)FindControl(GridInputName);
 				DataTable detail = data.Tables.Add("Detail");
-				for (int c = 0; c < grid.Cols.Count; c++)
-					detail.Columns.Add(grid.Cols[c].Name);
+				foreach (Column column in grid.Cols)
+					detail.Columns.Add(column.Name);
 				int rows = grid.Rows.Fixed + grid.AvailabilityDataRows;
 				for (int i = grid.Rows.Fixed; i < rows; i++)
 				{

@@ -18,13 +18,13 @@ namespace ZENLEREX.Win.UserControl
 				this.FinishEditing();
 				int rows = 0;
 				for (int i = this.Rows.Fixed; i < this.Rows.Count; i++)
-					for (int c = 0; c < this.Cols.Count; c++)
-						if (this[i, this.Cols[c].Name] != null && this[i, this.Cols[c].Name].ToString().Trim() != "")
+					foreach (Column column in this.Cols)
+						if (this[i, column.Name] != null && this[i, column.Name].ToString().Trim() != "")
 							rows = i - this.Rows.Fixed + 1;
 				for (int i = this.Rows.Fixed; i < this.Rows.Fixed + rows; i++)
-					for (int c = 0; c < this.Cols.Count; c++)
-						if (this[i, this.Cols[c].Name] == null)
-							this[i, this.Cols[c].Name] = "";
+					foreach (Column column in this.Cols)
+						if (this[i, column.Name] == null)
+							this[i, column.Name] = "";
 				return rows;
 			}
 		}
