@@ -70,7 +70,7 @@ namespace ZENLEREX.Client.Prj
 			// 
 			this.gridQuery1.Name = "gridQuery1";
 			this.gridQuery1.Rows.Count = 1;
-			this.gridQuery1.DoubleClick += new System.EventHandler(this.gridBaseSetQuery_DoubleClick);
+			this.gridQuery1.DoubleClick += new System.EventHandler(this.gridQuery1_DoubleClick);
 			// 
 			// toolBarBase
 			// 
@@ -86,7 +86,7 @@ namespace ZENLEREX.Client.Prj
 																						   this.ExitButton});
 			this.toolBarBase.Name = "toolBarBase";
 			this.toolBarBase.Size = new System.Drawing.Size(1288, 43);
-			this.toolBarBase.ButtonClick += new System.Windows.Forms.ToolBarButtonClickEventHandler(this.BaseSettoolBar_ButtonClick);
+			this.toolBarBase.ButtonClick += new System.Windows.Forms.ToolBarButtonClickEventHandler(this.toolBarBase_ButtonClick);
 			// 
 			// imageListBase
 			// 
@@ -220,7 +220,7 @@ namespace ZENLEREX.Client.Prj
 				{
 					this.QueryCondition = frm.QueryCondition;
 					CommonProcess m_CommonProcess = new CommonProcess();
-					m_CommonProcess.BrowseRowData((Control)this.TitleBar,"QueryCondition",frm.TitleCondition);
+					m_CommonProcess.BrowseRowData(this.TitleBar,"QueryCondition",frm.TitleCondition);
 					if (this.QueryCondition!=null)
 						base.QueryOperation();
 				}
@@ -231,7 +231,7 @@ namespace ZENLEREX.Client.Prj
 					base.QueryOperation();
 			}
 		}
-		private void gridBaseSetQuery_DoubleClick(object sender, System.EventArgs e)
+		private void gridQuery1_DoubleClick(object sender, System.EventArgs e)
 		{
 			//记录选择
 			if(this.gridQuery1.Cols[this.gridQuery1.Col].Name != "Select")
@@ -252,7 +252,7 @@ namespace ZENLEREX.Client.Prj
 					else this.gridQuery1.Rows[this.gridQuery1.Row]["Select"]=false;
 			}
 		}
-		private void BaseSettoolBar_ButtonClick(object sender, System.Windows.Forms.ToolBarButtonClickEventArgs e)
+		private void toolBarBase_ButtonClick(object sender, System.Windows.Forms.ToolBarButtonClickEventArgs e)
 		{
 			if(e.Button.Tag == null)
 				return;
@@ -318,13 +318,13 @@ namespace ZENLEREX.Client.Prj
 		{
 			if(KeyString == "")
 				return true;
-			string OdbcName="Prj_YearPlanBill_Edit";
+			string StrEdit="Prj_YearPlanBill_Edit";
 			switch (KeyString)
 			{
 				case "CopyButton":
-					return CommonFunction.Security(OdbcName) ;
+					return CommonFunction.Security(StrEdit) ;
 				case "AddButton":
-					return CommonFunction.Security(OdbcName) ;
+					return CommonFunction.Security(StrEdit) ;
 				default :
 					return true;
 			}
