@@ -435,7 +435,7 @@ namespace ZENLEREX.Client.Prj
                 DataRow DR = DT.NewRow();
 
                 DR["Name"] = "Checker";
-                DR["Value"] = StaticVariable.OperationUserCode; ;
+                DR["Value"] = StaticVariable.OperationUserCode;
                 DT.Rows.Add(DR);
                 DR = DT.NewRow();
                 DR["Name"] = "CheckDate";
@@ -699,19 +699,19 @@ namespace ZENLEREX.Client.Prj
         {
             if (KeyString.Trim() == "") return true;
 
-            string StrAuditing = "Prj_YearPlanBill_Edit";
+            string StrEdit = "Prj_YearPlanBill_Edit";
             string StrCheck = "Prj_YearPlanBill_Check";
 
 			switch (KeyString)
 			{
 				case "AddButton":
-					return CommonFunction.Security(StrAuditing);
+					return CommonFunction.Security(StrEdit);
                 
 				case "UpdateButton":
-                    return CommonFunction.Security(StrAuditing);
+                    return CommonFunction.Security(StrEdit);
                 
 				case "DelButton":
-					return CommonFunction.Security(StrAuditing);
+					return CommonFunction.Security(StrEdit);
 
                 case "CheckButton":
                     return CommonFunction.Security(StrCheck);
@@ -730,21 +730,21 @@ namespace ZENLEREX.Client.Prj
             int Rows = grd.Rows.Fixed;
             int DataRows = grd.AvailabilityDataRows + grd.Rows.Fixed;
 
-            string StrType = "";
-            int iType = 0;
+            string StrProjectCode = "";
+            int iSameCount = 0;
 
             for (int i = Rows; i < DataRows; i++)
             {
-                StrType = grd[i, "ProjectCode"].ToString().Trim();
+                StrProjectCode = grd[i, "ProjectCode"].ToString().Trim();
 
                 for (int j = Rows; j < DataRows; j++)
                 {
-                    if (StrType == grd[j, "ProjectCode"].ToString().Trim())
-                    { iType++; }
+                    if (StrProjectCode == grd[j, "ProjectCode"].ToString().Trim())
+                    { iSameCount++; }
                 }
             }
 
-            if (iType > (DataRows-Rows))
+            if (iSameCount > (DataRows-Rows))
             {
                 this.bIsOne = false;
                 MessageWindow.Show("有重复的项目编码！", StaticVariable.MessageBoxTitle, MessageBoxButtons.OK, MessageBoxIcon.Error);
